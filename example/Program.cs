@@ -17,21 +17,14 @@ CharacterBody body = new CharacterBody();
 float step = 0;
 foreach (string name in args.Skip(NetworkServer.active ? 0 : 1))
 {
-    PickupIndex pickupIndex;
-    if (Enum.IsDefined(typeof(ItemIndex), name))
-    {
-        pickupIndex = new PickupIndex(Enum.Parse<ItemIndex>(name));
-    }
-    else if (Enum.IsDefined(typeof(EquipmentIndex), name))
-    {
-        pickupIndex = new PickupIndex(Enum.Parse<EquipmentIndex>(name));
-    }
-    else
+    bool isItem = Enum.IsDefined(typeof(ItemIndex), name);
+    if (!isItem && !Enum.IsDefined(typeof(EquipmentIndex), name))
     {
         Console.WriteLine($"{name}: neither an item nor an equipment, skipped");
         continue;
     }
-    GenericPickupController pickup = new GenericPickupController { pickupIndex = pickupIndex };
+    GenericPickupController pickup = new GenericPickupController();
+    pickup.pickupIndex = isItem ? new PickupIndex(Enum.Parse<ItemIndex>(name)) : new PickupIndex(Enum.Parse<EquipmentIndex>(name));
     pickup.transform.position = body.transform.position = new Vector3 { x = ++step };
     pickup.AttemptGrant(body);
     EquipmentState held = body.inventory.GetEquipment(body.inventory.activeEquipmentSlot);

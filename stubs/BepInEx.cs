@@ -1,4 +1,4 @@
-// Stand-in for BepInEx: the plugin attribute and base class that the mod loader looks for.
+// Stand-in for BepInEx.
 using System;
 
 namespace BepInEx

@@ -1,4 +1,4 @@
-// Stand-in for the game's generated hook assembly: events that wrap GenericPickupController's grants.
+// Stand-in for the game's generated hook assembly, On.RoR2.
 using System;
 using RoR2;
 using Controller = RoR2.GenericPickupController;

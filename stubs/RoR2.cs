@@ -1,7 +1,5 @@
-// Stand-in for the game's RoR2 assembly: the equipment catalog, inventories, bodies and the pickup grant.
-using System;
+// Stand-in for the game's RoR2 assembly.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Hooks = On.RoR2.GenericPickupController;
 
@@ -24,7 +22,7 @@ namespace RoR2
 
     public static class EquipmentCatalog
     {
-        public static readonly List<EquipmentIndex> allEquipment = ((EquipmentIndex[])Enum.GetValues(typeof(EquipmentIndex))).Where(index => index != EquipmentIndex.None).ToList();
+        public static readonly List<EquipmentIndex> allEquipment = new List<EquipmentIndex> { EquipmentIndex.CommandMissile, EquipmentIndex.Fruit, EquipmentIndex.Blackhole };
     }
 
     public class Run

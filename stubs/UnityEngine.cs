@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine and UnityEngine.Networking: live objects, positions and the server flag.
+// Stand-in for Unity's UnityEngine and UnityEngine.Networking.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,9 +31,9 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             Object[] found = live.Where(type.IsInstanceOfType).ToArray();
-            Array result = Array.CreateInstance(type, found.Length);
-            Array.Copy(found, result, found.Length);
-            return (Object[])result;
+            Object[] result = (Object[])Array.CreateInstance(type, found.Length);
+            found.CopyTo(result, 0);
+            return result;
         }
 
         public static void Destroy(Object obj)
