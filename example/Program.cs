@@ -11,11 +11,11 @@ BepInPlugin plugin = pluginType.GetCustomAttribute<BepInPlugin>();
 Console.WriteLine($"Loaded {plugin.Name} {plugin.Version}");
 pluginType.GetMethod("Awake").Invoke(Activator.CreateInstance(pluginType), null);
 
-NetworkServer.active = args.FirstOrDefault() != "--client";
-Console.WriteLine(NetworkServer.active ? "Hosting" : "Joined as a client");
+NetworkServer.active = true;
+Console.WriteLine("Hosting");
 CharacterBody body = new CharacterBody();
 float step = 0;
-foreach (string name in args.Skip(NetworkServer.active ? 0 : 1))
+foreach (string name in args)
 {
     bool isItem = Enum.IsDefined(typeof(ItemIndex), name);
     if (!isItem && !Enum.IsDefined(typeof(EquipmentIndex), name))
