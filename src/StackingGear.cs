@@ -35,7 +35,7 @@ namespace StackingGear
 
                 EquipmentIndex lastActiveCharge = inventory.currentEquipmentIndex;
 
-                EquipmentState equipment = inventory.GetEquipment(0);
+                EquipmentState equipment = inventory.GetEquipment(oldSlotIndex);
 
                 byte charge = equipment.charges;
 
@@ -78,6 +78,8 @@ namespace StackingGear
 
                 EquipmentIndex heldIndex = inventory.currentEquipmentIndex;
 
+                byte heldCharges = inventory.GetEquipment(oldSlotIndex).charges;
+
                 orig(self, body, inventory);
 
                 if (!playerEquipmentCharges.ContainsKey(inventory))
@@ -91,7 +93,7 @@ namespace StackingGear
                     // Picking up the equipment already held adds one charge instead of swapping.
                     if (heldIndex == pickupIndex)
                     {
-                        EquipmentState equipment = inventory.GetEquipment(0);
+                        EquipmentState equipment = inventory.GetEquipment(oldSlotIndex);
 
                         byte charge = equipment.charges;
 
@@ -124,9 +126,9 @@ namespace StackingGear
                         return;
                     }
 
-                    EquipmentState equipment2 = inventory.GetEquipment(0);
+                    EquipmentState equipment2 = inventory.GetEquipment(oldSlotIndex);
 
-                    byte charge2 = equipment2.charges;
+                    byte charge2 = heldCharges;
 
                     if (!playerEquipmentCharges[inventory].ContainsKey(heldIndex))
                     {

@@ -69,7 +69,7 @@ namespace RoR2
         private readonly Dictionary<uint, EquipmentState> equipment = new Dictionary<uint, EquipmentState>();
         private readonly Dictionary<ItemIndex, int> items = new Dictionary<ItemIndex, int>();
 
-        public uint activeEquipmentSlot { get; }
+        public uint activeEquipmentSlot { get; set; }
 
         public EquipmentIndex currentEquipmentIndex => GetEquipment(activeEquipmentSlot).equipmentIndex;
 

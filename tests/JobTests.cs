@@ -77,6 +77,10 @@ public class JobTests
         Touch(body, new PickupIndex(ItemIndex.EquipmentMagazine));
         Assert.Equal(3, Charges(body));
         Assert.Equal(0, playerEquipmentCharges[body.inventory][Fruit]);
+        body.inventory.activeEquipmentSlot = 1;
+        Charges(body, Blackhole, Blackhole, Blackhole);
+        Touch(body, new PickupIndex(ItemIndex.Syringe));
+        Assert.Equal(5, body.inventory.GetEquipment(1).charges);
     }
 
     [Fact]
