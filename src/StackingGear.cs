@@ -33,22 +33,22 @@ namespace StackingGear
                 // granted.
                 uint oldSlotIndex = inventory.activeEquipmentSlot;
 
-                EquipmentIndex lastActiveCharge = inventory.currentEquipmentIndex;
+                EquipmentIndex heldIndex = inventory.currentEquipmentIndex;
 
                 EquipmentState equipment = inventory.GetEquipment(oldSlotIndex);
 
                 byte charge = equipment.charges;
 
-                if (!playerEquipmentCharges[inventory].ContainsKey(lastActiveCharge))
+                if (!playerEquipmentCharges[inventory].ContainsKey(heldIndex))
                 {
                     // Stores charges minus magazines minus one, e.g. 4 charges with 2 magazines
                     // stores 1 spare.
-                    playerEquipmentCharges[inventory].Add(lastActiveCharge, (byte)((charge - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
+                    playerEquipmentCharges[inventory].Add(heldIndex, (byte)((charge - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
                 }
                 else
                 {
-                    playerEquipmentCharges[inventory].Remove(lastActiveCharge);
-                    playerEquipmentCharges[inventory].Add(lastActiveCharge, (byte)((charge - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
+                    playerEquipmentCharges[inventory].Remove(heldIndex);
+                    playerEquipmentCharges[inventory].Add(heldIndex, (byte)((charge - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
                 }
 
                 byte cachedCharges = 0;
