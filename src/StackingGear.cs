@@ -128,18 +128,18 @@ namespace StackingGear
 
                     EquipmentState equipment2 = inventory.GetEquipment(oldSlotIndex);
 
-                    byte charge2 = heldCharges;
+                    byte charge2;
 
                     if (!playerEquipmentCharges[inventory].ContainsKey(heldIndex))
                     {
                         // Caches the spares of the equipment just given up, using the same formula
                         // as item pickups.
-                        playerEquipmentCharges[inventory].Add(heldIndex, (byte)((charge2 - inventory.GetItemCount( ItemIndex.EquipmentMagazine )) - 1));
+                        playerEquipmentCharges[inventory].Add(heldIndex, (byte)((heldCharges - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
                     }
                     else
                     {
                         playerEquipmentCharges[inventory].Remove(heldIndex);
-                        playerEquipmentCharges[inventory].Add(heldIndex, (byte)((charge2 - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
+                        playerEquipmentCharges[inventory].Add(heldIndex, (byte)((heldCharges - inventory.GetItemCount(ItemIndex.EquipmentMagazine)) - 1));
                     }
 
                     byte cachedCharges = 0;
